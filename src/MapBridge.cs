@@ -95,11 +95,11 @@ namespace Browser
                 {
 
                     // Reached only when CreateBrowser failed or was never called; the new window
-                    // is given the dashboard address but no visibility or order changes.
+                    // is then shown as an existing one is.
                     ObjBrowser = new EdgeBrowser.EdgeWebView(Configuration, FullLogging, MFilesWindowHandle);
 
                     ObjBrowser.OnMapClicked += OnMapClicked;
-                    ObjBrowser.Navigate(DashboardUrl);
+                    ShowMap();
                 }
             }
             catch (ObjectDisposedException e)
