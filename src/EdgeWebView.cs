@@ -9,12 +9,12 @@ namespace EdgeBrowser
 {
     public class EdgeWebView : Form
     {
-        private readonly Configuration configuration;
-        private readonly bool fullLogging;
-        private readonly IntPtr windowHandle;
-        private readonly WebView2 webView = new WebView2 { Dock = DockStyle.Fill };
+        private Configuration configuration;
+        private bool fullLogging;
+        private IntPtr windowHandle;
+        private WebView2 webView = new WebView2 { Dock = DockStyle.Fill };
         public event EventHandler OnMapClicked;
-        public FormWindowState WindowStateBeforeMinimize { get; private set; } = FormWindowState.Normal;
+        public FormWindowState WindowStateBeforeMinimize { get; private set; }
 
         public EdgeWebView(Configuration configuration, bool fullLogging, IntPtr windowHandle)
         {

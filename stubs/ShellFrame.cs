@@ -1,4 +1,4 @@
-// Stand-in for the host client's shell frame that SetBridge receives: broadcasts go to standard output.
+// Stand-in for the client's shell frame that SetBridge receives: prints each broadcast.
 using System;
 
 public class ShellFrame

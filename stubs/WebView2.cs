@@ -1,6 +1,5 @@
-// Stand-in for the Microsoft.Web.WebView2 control and the Edge runtime behind it, which do not run here:
-// it prints what it loads and what is posted to the page, draws the loaded address, and posts a
-// clicked point back as the page would.
+// Stand-in for the WebView2 control and Edge runtime, which don't run here: prints and draws what it
+// loads, prints what the page is sent, and posts a clicked point back as the page would.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -15,7 +14,7 @@ namespace Microsoft.Web.WebView2.Core
 
     public class CoreWebView2WebMessageReceivedEventArgs : EventArgs
     {
-        private readonly string message;
+        private string message;
         internal CoreWebView2WebMessageReceivedEventArgs(string message) => this.message = message;
         public string TryGetWebMessageAsString() => message;
     }

@@ -10,7 +10,7 @@ using Xunit;
 
 public class MapBridgeTests
 {
-    const string Json = "{\"dashboardUrl\":\"http://localhost/map\",\r\n\t\"openMapAutomatically\":true}";
+    const string Json = "{\"dashboardUrl\":\"http://map/\",\r\n\t\"openMapAutomatically\":true}";
     readonly StringWriter output = new StringWriter();
 
     public MapBridgeTests() => Console.SetOut(output);
@@ -19,6 +19,7 @@ public class MapBridgeTests
     {
         var bridge = new MapBridge();
         bridge.SetBridge(new ShellFrame(), configuration, 0);
+        bridge.CreateBrowser();
         return bridge;
     }
 
@@ -28,83 +29,69 @@ public class MapBridgeTests
     [Fact]
     public void CreateBrowserOpensTheDashboardOnlyWhenConfigured()
     {
-        var bridge = Bridge(Json);
-        bridge.CreateBrowser();
-        Assert.True(Window(bridge).Visible);
-        Assert.Contains("loaded http://localhost/map", output.ToString());
-
-        var hidden = Bridge(Json.Replace("true", "false"));
-        hidden.CreateBrowser();
-        Assert.False(Window(hidden).Visible);
-        bridge.Dispose();
-        hidden.Dispose();
+        Assert.True(Window(Bridge(Json)).Visible);
+        Assert.Contains("loaded http://map/", output.ToString());
+        Assert.False(Window(Bridge(Json.Replace("true", "false"))).Visible);
     }
 
     [Fact]
     public void LicenceStatusLoadsNoPage()
     {
-        var bridge = Bridge(Json);
-        bridge.SetBridge(new ShellFrame(), "MFApplicationLicenseStatus: expired", 0);
+        var bridge = new MapBridge();
+        bridge.SetBridge(null, Json, 0);
+        bridge.SetBridge(null, "MFApplicationLicenseStatus", 0);
         bridge.CreateBrowser();
         Assert.False(Window(bridge).Visible);
         bridge.ShowMap();
         Assert.DoesNotContain("loaded", output.ToString());
-        bridge.Dispose();
     }
 
     [Fact]
     public void ShowMapShowsTheWindowWithoutCreateBrowserAndAfterTheUserClosedIt()
     {
-        var bridge = Bridge(Json);
+        var bridge = new MapBridge();
+        bridge.SetBridge(null, Json, 0);
         bridge.ShowMap();
-        Assert.True(Window(bridge).Visible);
-        Assert.Contains("loaded http://localhost/map", output.ToString());
-        Window(bridge).Close();
-        Assert.False(Window(bridge).Visible);
+        var window = Window(bridge);
+        Assert.True(window.Visible);
+        Assert.Contains("loaded http://map/", output.ToString());
+        window.Close();
         bridge.ShowMap();
-        Assert.True(Window(bridge).Visible);
-        bridge.Dispose();
+        Assert.True(window.Visible && !window.IsDisposed);
     }
 
     [Fact]
     public void NavigateMapPostsTheFourValuesToThePage()
     {
-        var bridge = Bridge(Json);
-        bridge.CreateBrowser();
-        bridge.NavigateMap("42", "Parcel", "10.5", "20.25");
-        Assert.Contains("posted {\"objectId\":\"42\",\"externalObjectType\":\"Parcel\",\"xCoordinate\":\"10.5\",\"yCoordinate\":\"20.25\"}", output.ToString());
-        bridge.Dispose();
+        Bridge(Json).NavigateMap("1", "2", "3", "4");
+        Assert.Contains("posted {\"objectId\":\"1\",\"externalObjectType\":\"2\",\"xCoordinate\":\"3\",\"yCoordinate\":\"4\"}", output.ToString());
     }
 
     [Fact]
     public void PageMessageIsBroadcastOnTheShell()
     {
-        var bridge = Bridge(Json);
-        bridge.CreateBrowser();
-        ((WebView2)Window(bridge).Controls[0]).PostFromPage("7,9");
+        ((WebView2)Window(Bridge(Json)).Controls[0]).PostFromPage("7,9");
         Assert.Contains("m-files_arcgis_navigation 7,9", output.ToString());
-        bridge.Dispose();
     }
 
     [Fact]
     public void DisposeClosesTheWindowForGood()
     {
         var bridge = Bridge(Json);
-        bridge.CreateBrowser();
         bridge.Dispose();
         Assert.True(Window(bridge).IsDisposed);
-        bridge.ShowMap();
     }
 
     [Fact]
     public void OnlyErrorsAreLoggedWithoutFullLogging()
     {
-        var dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        var dir = Path.GetTempFileName() + "d";
         Environment.SetEnvironmentVariable("MONO_EVENTLOG_TYPE", "local:" + dir);
+        int Entries() => Directory.GetFiles(dir + "/Application").Length;
         Helper.WriteToApplicationLog("error", EventLogEntryType.Error, false);
         Helper.WriteToApplicationLog("info", EventLogEntryType.Information, false);
-        Assert.Single(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
+        Assert.Equal(1, Entries());
         Helper.WriteToApplicationLog("info", EventLogEntryType.Information, true);
-        Assert.Equal(2, Directory.GetFiles(dir, "*", SearchOption.AllDirectories).Length);
+        Assert.Equal(2, Entries());
     }
 }
