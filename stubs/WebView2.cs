@@ -30,7 +30,6 @@ namespace Microsoft.Web.WebView2.WinForms
 
         public Uri Source
         {
-            get => source;
             set
             {
                 source = value;
