@@ -82,7 +82,7 @@ namespace Browser
         {
             try
             {
-                if (ObjBrowser != null)
+                if (ObjBrowser != null && !ObjBrowser.IsDisposed)
                 {
                     if (ObjBrowser.Visible == false)
                         ObjBrowser.Visible = true;
@@ -94,8 +94,8 @@ namespace Browser
                 else
                 {
 
-                    // Reached only when CreateBrowser failed or was never called; the new window
-                    // is then shown as an existing one is.
+                    // Reached with no window or a disposed one; the new window
+                    // is shown as an existing one is.
                     ObjBrowser = new EdgeBrowser.EdgeWebView(Configuration, FullLogging, MFilesWindowHandle);
 
                     ObjBrowser.OnMapClicked += OnMapClicked;

@@ -80,6 +80,8 @@ public class MapBridgeTests
         var bridge = Bridge(Json);
         bridge.Dispose();
         Assert.True(Window(bridge).IsDisposed);
+        bridge.ShowMap();
+        Assert.False(Window(bridge).IsDisposed);
     }
 
     [Fact]
