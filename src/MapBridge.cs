@@ -50,9 +50,9 @@ namespace Browser
             {
                 // Tabs and line breaks are removed before parsing; a line break inside a JSON
                 // string value would be dropped too.
-                key = (key.Replace("\t", ""));
-                key = (key.Replace("\n", ""));
-                key = (key.Replace("\r", ""));
+                key = key.Replace("\t", "");
+                key = key.Replace("\n", "");
+                key = key.Replace("\r", "");
                 Configuration = Newtonsoft.Json.JsonConvert.DeserializeObject<CommonHelper.Configuration>(key);
                 DashboardUrl = Configuration.dashboardUrl;
                 FullLogging = Configuration.fullLogging;
